@@ -5,7 +5,7 @@ public class AnimationEventRef : MonoBehaviour {
 	List<System.Action> MethodsToCall;
 	[Header ("Names of referred methods")]
 	public string[] _methods;
-    public void Init(System.Action[] methods) {
+    public void Init(params System.Action[] methods) {
         MethodsToCall = new List<System.Action>();
         MethodsToCall.AddRange(methods);
         _methods = new string[methods.Length];

@@ -8,6 +8,9 @@ public class EditorNPC_ranges : MonoBehaviour
 
     void Update()
     {
+        DrawAttack();
+        DrawCalmDown();
+        DrawBattleSerch();
     }
 
     void DrawAttack()

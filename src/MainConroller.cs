@@ -68,6 +68,7 @@ public class MainConroller : MonoBehaviour{
         int a = PlayerPrefs.GetInt("TutorialCompleted", 0);
         if (a == 0)
         {
+            Tutor.Show();
         }
     }
     public void Rate() 

@@ -28,7 +28,7 @@ public class NPCAgressiveBehaviour : NPCBehaviour {
         }
     }
     
-    public new void Init()
+    public override void Init()
     {
         base.Init();
         StartCoroutine(cr_Check());

@@ -136,7 +136,7 @@ public class NPCBehaviour : Food
     /// Resets the creature for a fresh life. StopAllCoroutines runs before cr_CheckRange starts, so
     /// a repeated call does not leave two range loops or a leftover cr_Die running.
     /// </summary>
-    public void Init()
+    public virtual void Init()
     {
         trans.rotation = Quaternion.identity;
         hp = max_hp;
@@ -157,7 +157,7 @@ public class NPCBehaviour : Food
         StartCoroutine("cr_CheckRange");
         SetState(States.Idle);
         Idle = true;
-        // Keeps interractale_type at _Default until cr_Die makes the corpse eatable.
+        // Keeps interractale_type at Enemy until cr_Die makes the corpse eatable.
         enable_to_eat = false;
         isAttaked = false;
     }
@@ -614,13 +614,13 @@ public class NPCBehaviour : Food
     }
 
     /// <summary>
-    /// Reports Food only after cr_Die has made an eatable corpse.
+    /// Reports Enemy while alive and Food only after cr_Die has made an eatable corpse.
     /// </summary>
     public override InterractableType interractale_type
     {
         get
         {
-            return enable_to_eat ? InterractableType.Food : InterractableType._Default;
+            return enable_to_eat ? InterractableType.Food : InterractableType.Enemy;
         }
     }
 

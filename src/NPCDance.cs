@@ -36,9 +36,6 @@ public class NPCDance : MonoBehaviour {
 			
 		float step = speed * Time.fixedDeltaTime;
 		Vector3 dir= (target.position-MyTransform.position).normalized;
-		// Assigning to a Vector2 keeps only the x and y of the step; Translate then applies it in
-		// the object's local space.
-		Vector2 direction2 =  dir*step;
-		MyTransform.Translate(direction2); 
+		MyTransform.Translate(dir * step, Space.World);
     }
 }

@@ -216,6 +216,8 @@ public class StaticData
         GoldTotal = PlayerPrefs.GetInt("GoldTotal");
         PlayerLevel = PlayerPrefs.GetInt("PlayerLevel");
         HigestLevel = PlayerPrefs.GetInt("HigestLevel");
+        MissionLevel = PlayerPrefs.GetInt("MissionLevel");
+        TutorialCompleted = PlayerPrefs.GetInt("TutorialCompleted") == 1;
 
         ally_info.Init(
             PlayerPrefs.GetInt("AllyCount",0),

@@ -33,5 +33,6 @@ public class TestUI : MonoBehaviour
 
 	public void Win()
 	{
+		MainConroller.Instance.task_controller.CompleteMission();
 	}
 }

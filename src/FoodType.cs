@@ -1,0 +1,7 @@
+public enum FoodType
+{
+    FoodSingle,
+    FoodEndless,
+    WaterSingle,
+    WaterEndless
+}

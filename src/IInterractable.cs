@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IInterractable
+{
+    InterractableType interractale_type { get; }
+    MonoBehaviour GetMB();
+}

@@ -1,0 +1,7 @@
+public enum InterractableType
+{
+    _Default,
+    Enemy,
+    Food,
+    Ally
+}

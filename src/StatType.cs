@@ -1,0 +1,8 @@
+public enum StatType
+{
+    health,
+    energy,
+    hunger,
+    water,
+    HealthPoints = health
+}

@@ -1,0 +1,8 @@
+public enum TaskAction
+{
+    Eat,
+    Kill,
+    Save,
+    Reach,
+    Bring
+}

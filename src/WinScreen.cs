@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// The win window: shows the reward and stops time; its Next, Restart and Menu buttons call MainConroller.
+public class WinScreen : MonoBehaviour
+{
+    public Text reward;
+
+    public void Show(int reward)
+    {
+        gameObject.SetActive(true);
+        this.reward.text = reward.ToString();
+        MainConroller.Instance.Pause();
+    }
+}
