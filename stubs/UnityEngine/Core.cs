@@ -417,7 +417,7 @@ namespace UnityEngine
         public static TextWriter Log = Console.Error;
         public static int Exceptions;
         public static string SceneName = "";
-        public static bool QuitRequested { get { return quit; } }
+        public static bool QuitRequested { get { return quit; } set { quit = value; } }
         public static IEnumerable<GameObject> Objects { get { return objects.ToArray(); } }
 
         public static void ReportException(Exception e)
