@@ -109,7 +109,7 @@ public class TaskController : MonoBehaviour
      {
         if (current_task.action_req == TaskAction.Eat)
         {
-            var taskKeyValuePair = current_task.task_keys_values.First(x => obj.task_keys.Contains(x.task_key));
+            var taskKeyValuePair = current_task.task_keys_values.FirstOrDefault(x => obj.task_keys.Contains(x.task_key));
             if (taskKeyValuePair != null && taskKeyValuePair.value > 0)
             {
                 if ((current_task.ZoneReq && correct_zone) || !current_task.ZoneReq)

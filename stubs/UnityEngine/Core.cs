@@ -542,10 +542,10 @@ namespace UnityEngine
             if (c.waiting is IEnumerator inner) c.waiting = Start(c.owner, inner, null);
         }
 
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static MethodInfo FindMethod(Type t, string name, int args)
         {
-            string key = t.FullName + "." + name + "/" + args;
+            var key = (t, name, args);
             if (methods.TryGetValue(key, out var m)) return m;
             for (var tt = t; tt != null && m == null; tt = tt.BaseType)
                 m = tt.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
