@@ -112,7 +112,7 @@ public class SetObjActiveOnLevel : MonoBehaviour
     [ContextMenu("DestroyOldMission")]
     void DestroyOldMission()
     {
-        for (int i = 0; i < transform.childCount; i++)
+        for (int i = transform.childCount - 1; i >= 0; i--)
         {
             DestroyImmediate(transform.GetChild(i).gameObject);
         }
