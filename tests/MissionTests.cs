@@ -13,9 +13,7 @@ public class MissionTests
     static string Open(int mission, int level = 1, int gold = 0)
     {
         Random.InitState(mission);
-        Play.NewRun(() => Play.Save(gold, level, System.Math.Max(mission, 1), mission));
-        var pages = Enumerable.Repeat("tap Forw", (mission - 1) / 15);
-        string printed = Play.Run(pages.Append(mission == 0 ? "tap Survive" : "tap Level" + mission).Append("wait 0.5").ToArray());
+        string printed = Play.Mission(mission, level, gold);
         Assert.StartsWith("[" + mission + "]", TC.Current_task.description);
         return printed;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -53,7 +54,8 @@ public static class Play
     public static string Mission(int mission, int level = 1, int gold = 0)
     {
         NewRun(() => Save(gold, level, Math.Max(mission, 1), mission));
-        return Run(mission == 0 ? "tap Survive" : "tap Level" + mission, "wait 0.5");
+        var pages = Enumerable.Repeat("tap Forw", Math.Max(mission - 1, 0) / 15);
+        return Run(pages.Append(mission == 0 ? "tap Survive" : "tap Level" + mission).Append("wait 0.5").ToArray());
     }
 
     public static GameObject Find(string name) { return Host.Find(name); }
