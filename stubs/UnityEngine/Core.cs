@@ -579,6 +579,7 @@ namespace UnityEngine
             if (building) return;
             foreach (var c in g.components.ToArray())
             {
+                if (on && c is AudioSource a && a.enabled && a.playOnAwake) a.Play();
                 if (!(c is MonoBehaviour mb) || !mb) continue;
                 if (on) Wake(mb);
                 else
