@@ -29,7 +29,7 @@ public static class Host
 
     public static void Start()
     {
-        Application.bundleIdentifier = "com.example.orca";
+        Application.bundleIdentifier = "com.animalsimul.orca";
         Engine.RegisterScene("Menu", MenuScene.Build);
         Engine.RegisterScene("Game", GameScene.Build);
         Engine.LoadScene("Menu");
