@@ -292,7 +292,7 @@ public class PlayerTests
         P.Stats[StatType.water] = 98;
         Assert.Equal(100, Stat(Play.Run("wait 1", "screen"), "water"));
         P.Stats[StatType.water] = 10;
-        string low = Play.Run("wait 0.2", "screen");
+        string low = Play.Run("wait 0.4", "screen");
         Assert.Contains("indicator WaterBar: 0.1", low);
         Assert.Contains(" panic", low.Substring(low.IndexOf("WaterBar")));
         Assert.True(Play.Find("DamagePopup").activeSelf);
