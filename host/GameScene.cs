@@ -413,7 +413,7 @@ public static class GameScene
         return Add<Ally>(g, a =>
         {
             a.anim = g.GetComponent<Animator>(); a.anim_event = g.GetComponent<AnimationEventRef>();
-            a.move_speed = 20; a.damage = 5; a.attack_range_sqr = 36; a.follow_range_sqr = 400; a.agrro_time = 5; a.attack_cd = 1.5f;
+            a.move_speed = 20; a.rotation_speed = 4; a.damage = 5; a.attack_range_sqr = 36; a.follow_range_sqr = 400; a.agrro_time = 5; a.attack_cd = 1.5f;
         });
     }
 
