@@ -86,10 +86,17 @@ public static class Host
             case "screen": Console.Write(Screen()); break;
             case "send":
                 if (g == null) Console.WriteLine("no object " + w[1]);
-                else g.SendMessage(w[2]);
+                else g.SendMessage(MenuMethod(g, w[2]) ?? w[2]);
                 break;
             default: Console.WriteLine("unknown command " + w[0]); break;
         }
+    }
+
+    // The method that the editor's context menu lists under this item, if any.
+    static string MenuMethod(GameObject g, string item)
+    {
+        return g.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            .FirstOrDefault(m => m.GetCustomAttribute<ContextMenu>()?.menuItem == item)?.Name;
     }
 
     static object Field(object o, string name)

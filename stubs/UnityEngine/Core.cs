@@ -383,7 +383,7 @@ namespace UnityEngine
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
     public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+    public class ContextMenu : Attribute { public readonly string menuItem; public ContextMenu(string itemName) { menuItem = itemName; } }
     public class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
