@@ -3,6 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
+
+// The game keeps static state (StaticData, singletons): tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Runs the program as a player would: a new run of the host on a save of its own, typed commands, printed lines.
 public static class Play
@@ -25,6 +29,14 @@ public static class Play
         Engine.QuitRequested = false;
         Engine.Log = TextWriter.Null;
         Host.Start();
+    }
+
+    // StaticData loaded from a save of its own, then set back to a new game's values.
+    public static void FreshSave()
+    {
+        NewRun();
+        StaticData.LoadDefault();
+        StaticData.ally_info.Init(0, 0);
     }
 
     // A save as the game writes it.

@@ -6,7 +6,7 @@ public class StaticDataTests
 {
     public StaticDataTests()
     {
-        TestEnv.FreshSave();
+        Play.FreshSave();
     }
 
     [Fact]
