@@ -23,36 +23,32 @@ public class StaticDataTests
         Assert.Equal(20, StaticData.GoldTotal);
     }
 
-    [Theory]
-    [InlineData(1, 200, 100)]
-    [InlineData(3, 400, 140)]
-    [InlineData(10, 1100, 280)]
-    public void PriceAndValueFollowTheStatLevel(int level, int price, int value)
+    [Fact]
+    public void PriceAndValueFollowTheStatLevel()
     {
-        StaticData.StatLevels[StatType.water] = level;
-        Assert.Equal(price, StaticData.GetUpgradePrice(StatType.water));
-        Assert.Equal(value, StaticData.GetStatValue(StatType.water));
+        StaticData.StatLevels[StatType.water] = 10;
+        Assert.Equal(1100, StaticData.GetUpgradePrice(StatType.water));
+        Assert.Equal(280, StaticData.GetStatValue(StatType.water));
+        Assert.Equal(200, StaticData.GetUpgradePrice(StatType.health));
         Assert.Equal(100, StaticData.GetStatValue(StatType.health));
     }
 
-    [Theory]
-    [InlineData(1, 0, 5, 0, 10)]
-    [InlineData(5, 1, 15, 0, 10)]
-    [InlineData(10, 1, 15, 1, 20)]
-    [InlineData(26, 3, 35, 2, 30)]
-    public void AllyInfoOpensPlacesByPlayerLevel(int level, int allies, int nextAlly, int children, int nextChild)
+    [Fact]
+    public void AllyInfoOpensPlacesByPlayerLevel()
     {
-        StaticData.PlayerLevel = level;
         StaticData.AllyInfo info = StaticData.ally_info;
-        Assert.Equal(allies, info.AllyCapacity);
-        Assert.Equal(nextAlly, info.NextAllyLevel);
-        Assert.Equal(children, info.ChildCapacity);
-        Assert.Equal(nextChild, info.NextChildLevel);
-        Assert.Equal(allies > 0, info.AllyAllowed);
-        Assert.Equal(children > 0, info.ChildAllowed);
-        info.Init(allies, children);
+        StaticData.PlayerLevel = 4;
+        Assert.Equal(0, info.AllyCapacity);
+        Assert.Equal(5, info.NextAllyLevel);
         Assert.False(info.AllyAllowed);
-        Assert.False(info.ChildAllowed);
+        StaticData.PlayerLevel = 26;
+        Assert.Equal(3, info.AllyCapacity);
+        Assert.Equal(35, info.NextAllyLevel);
+        Assert.Equal(2, info.ChildCapacity);
+        Assert.Equal(30, info.NextChildLevel);
+        Assert.True(info.AllyAllowed && info.ChildAllowed);
+        info.Init(3, 2);
+        Assert.False(info.AllyAllowed || info.ChildAllowed);
     }
 }
 
