@@ -117,6 +117,7 @@ public static class GameScene
         var world = Obj("World").transform;
         Add<ConfineBot>(Creature("WildShark", world, new Vector3(60, -20, 70), npcAnim, typeof(NPCAgressiveBehaviour), 4, 40, 6, 60).gameObject);
         Add<ConfineBot>(Creature("WildSeal", world, new Vector3(-50, -15, 40), npcAnim, typeof(NPCBehaviour), 3, 25, 3, 40).gameObject);
+        foreach (var wild in world.GetComponentsInChildren<NPCBehaviour>()) wild.task_keys = new[] { wild.name.Substring(4) };
         Add<ConfineBot>(FoodAt("Kelp", world, new Vector3(15, -10, 25), FoodType.FoodSingle, 2, 5, 15).gameObject);
         FoodAt("Reef", world, new Vector3(-20, -25, 30), FoodType.FoodEndless, 6, 2, 10);
         FoodAt("Puddle", world, new Vector3(25, -3, -15), FoodType.WaterSingle, 2, 0, 0, 30);
