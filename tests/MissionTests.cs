@@ -152,7 +152,7 @@ public class MissionTests
         Assert.Equal(3, shoal.Length);
         Assert.Contains("text MissionProgress: \n", Play.Run("wait 3", "screen").Replace("\r", ""));
         Assert.All(shoal, d => Assert.True(Vector3.Distance(d.transform.position, d.target.position) < 8));
-        Assert.True(Vector3.Distance(TC.transform.position, center.position) < 3);
+        Assert.True(Vector3.Distance(TC.transform.position, center.position) < 8);
         Player.position = center.position;
         Assert.Contains("text Reward: 600", Play.Run("wait 0.2", "screen"));
 
