@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public string defaultState;
         public List<AnimatorState> states = new List<AnimatorState>();
-        public AnimatorController() { }
         public AnimatorController(string defaultState, params AnimatorState[] states) { this.defaultState = defaultState; this.states = states.ToList(); }
     }
 
@@ -21,7 +20,6 @@ namespace UnityEngine
         public Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
         public string[] events = new string[0];
-        public AnimatorState() { }
         public AnimatorState(string name, float length = 1, string trigger = null) { this.name = name; this.length = length; this.trigger = trigger; }
         // A state with no trigger and no bools is only reached by Play.
         internal bool Holds(Animator a) =>
@@ -48,7 +46,6 @@ namespace UnityEngine
         public float speed = 1;
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         internal readonly HashSet<string> triggers = new HashSet<string>();
         [NonSerialized] AnimatorState state;
         [NonSerialized] float time;
@@ -58,8 +55,6 @@ namespace UnityEngine
         public bool GetBool(string n) => bools.TryGetValue(n, out var v) && v;
         public void SetFloat(string n, float v) => floats[n] = v;
         public float GetFloat(string n) => floats.TryGetValue(n, out var v) ? v : 0;
-        public void SetInteger(string n, int v) => ints[n] = v;
-        public int GetInteger(string n) => ints.TryGetValue(n, out var v) ? v : 0;
         public void SetTrigger(string n) => triggers.Add(n);
         public void ResetTrigger(string n) => triggers.Remove(n);
 

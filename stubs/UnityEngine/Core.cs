@@ -32,7 +32,6 @@ namespace UnityEngine
 
         public static void Destroy(Object o, float t = 0) { if (o) Engine.QueueDestroy(o, t); }
         public static void DestroyImmediate(Object o) { if (o) Engine.DestroyNow(o); }
-        public static void DontDestroyOnLoad(Object o) { }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
         public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
@@ -146,11 +145,9 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go._t; } }
         public override string name { get { return go.name; } set { go.name = value; } }
-        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public string tag { get { return go.tag; } }
         public bool CompareTag(string t) { return go.tag == t; }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return go.GetComponent(t); }
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string method, object arg = null) { go.SendMessage(method, arg); }
@@ -169,7 +166,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && mb.awoken && go.activeInHierarchy) Engine.Call(mb, value ? "OnEnable" : "OnDisable", null, true);
             }
         }
-        public bool isActiveAndEnabled { get { return _enabled && go.activeInHierarchy; } }
     }
 
     public class Coroutine
@@ -189,8 +185,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
 
     public class MonoBehaviour : Behaviour
     {
@@ -206,11 +200,8 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.Start(this, routine, null); }
         public void StopCoroutine(string method) { Engine.coroutines.ForEach(c => { if (c.owner == this && c.method == method) c.done = true; }); }
         public void StopCoroutine(IEnumerator routine) { Engine.coroutines.ForEach(c => { if (c.owner == this && c.routine == routine) c.done = true; }); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { Engine.coroutines.ForEach(c => { if (c.owner == this) c.done = true; }); }
         public void Invoke(string method, float time) { Engine.invokes.Add(new Engine.Timer { owner = this, method = method, at = Time.time + time }); }
-        public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
-        public bool IsInvoking(string method) { return Engine.invokes.Any(i => i.owner == this && i.method == method); }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -231,7 +222,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return _parent; } set { SetParent(value); } }
-        public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int i) { return children[i]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
@@ -247,11 +237,9 @@ namespace UnityEngine
             set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -265,7 +253,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -325,8 +312,6 @@ namespace UnityEngine
             _parent.children.Insert(Math.Max(0, Math.Min(i, _parent.children.Count)), this);
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public bool IsChildOf(Transform p) { return this == p || (_parent != null && _parent.IsChildOf(p)); }
     }
 
     public class RectTransform : Transform
@@ -353,14 +338,12 @@ namespace UnityEngine
         internal static bool click;
         public static bool GetKeyDown(KeyCode k) { return keys.Contains(k); }
         public static bool GetMouseButtonUp(int button) { return click && button == 0; }
-        public static bool GetMouseButtonDown(int button) { return click && button == 0; }
     }
 
     public static class Debug
     {
         public static bool isDebugBuild = true;
         public static void Log(object m) { Engine.Log.WriteLine(m); }
-        public static void LogWarning(object m) { Engine.Log.WriteLine("Warning: " + m); }
         public static void LogError(object m) { Engine.Log.WriteLine("Error: " + m); }
         public static void LogFormat(string format, params object[] args)
         {
@@ -373,7 +356,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string bundleIdentifier = "com.example.orca";
-        public static bool isPlaying = true;
         public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
         public static void Quit() { Engine.quit = true; }
     }
@@ -728,12 +710,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene { public string name; }
-
     public static class SceneManager
     {
         public static void LoadScene(string name) { Engine.RequestScene(name); }
         public static AsyncOperation LoadSceneAsync(string name) { return Engine.RequestScene(name); }
-        public static Scene GetActiveScene() { return new Scene { name = Engine.SceneName }; }
     }
 }

@@ -28,7 +28,7 @@ namespace UnityEngine
 
     public class SphereCollider : Collider { public float radius = 0.5f; }
 
-    public class CapsuleCollider : Collider { public float height = 2, radius = 0.5f; public int direction = 1; }
+    public class CapsuleCollider : Collider { public float height = 2, radius = 0.5f; }
 
     public class BoxCollider : Collider { public Vector3 size = new Vector3(1, 1, 1); }
 
@@ -45,7 +45,6 @@ namespace UnityEngine
         public Rigidbody rigidbody;
         public Vector3 impulse, relativeVelocity;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
     }
 
     public struct RaycastHit
@@ -53,23 +52,13 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public struct LayerMask
     {
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int NameToLayer(string name) => Array.IndexOf(names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 
     public static class Physics

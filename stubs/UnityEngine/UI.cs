@@ -6,7 +6,7 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int left, right;
     }
 }
 
@@ -35,9 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0>
     {
         UnityAction<T0> calls;
-        public void AddListener(UnityAction<T0> call) { calls += call; }
-        public void RemoveListener(UnityAction<T0> call) { calls -= call; }
-        public void RemoveAllListeners() { calls = null; }
         public void Invoke(T0 arg0)
         {
             if (calls == null) return;
@@ -52,7 +49,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public PointerEventData() { }
-        public PointerEventData(object eventSystem) { }
     }
 
     public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
@@ -111,10 +107,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class InputField : Selectable
-    {
-        public string text { get; set; } = "";
-    }
+    public class InputField : Selectable { }
 
     public class GridLayoutGroup : Behaviour
     {
