@@ -67,7 +67,6 @@ public static class Host
                 CrossPlatformInputManager.SetAxis("Vertical", float.Parse(w[2], CultureInfo.InvariantCulture));
                 break;
             case "drag":
-                g = Find(w[1]);
                 foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(new PointerEventData());
                 g.GetComponent<Slider>().value = float.Parse(w[2], CultureInfo.InvariantCulture);
                 break;
@@ -97,16 +96,6 @@ public static class Host
     {
         return g.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             .FirstOrDefault(m => m.GetCustomAttribute<ContextMenu>()?.menuItem == item)?.Name;
-    }
-
-    static object Field(object o, string name)
-    {
-        for (var t = o.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f.GetValue(o);
-        }
-        return null;
     }
 
     static string V(Vector3 v) { return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", v.x, v.y, v.z); }
@@ -139,7 +128,7 @@ public static class Host
                 float d = Vector3.Distance(n.transform.position, p.transform.position);
                 if (d <= 150)
                     s.AppendLine(string.Format(CultureInfo.InvariantCulture, "creature {0} {1} dist {2:0.0} {3} hp {4:0.#}/{5}",
-                        n.name, V(n.transform.position), d, n.state, Field(n, "hp"), n.max_hp));
+                        n.name, V(n.transform.position), d, n.state, Build.FieldOf(n, "hp").GetValue(n), n.max_hp));
             }
             var allies = live.SelectMany(g => g.GetComponents<Ally>()).Where(a => a.ally).Select(a => a.name).ToArray();
             var followers = live.SelectMany(g => g.GetComponents<FollwingAnimals>()).Select(f => f.name).ToArray();

@@ -42,7 +42,7 @@ public class AllyTests
         Play.Restart();
     }
 
-    static FieldInfo Private(Component c, string name) { return c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic); }
+    static FieldInfo Private(Component c, string name) { return Build.FieldOf(c, name); }
     static object Field(Component c, string name) { return Private(c, name).GetValue(c); }
 
     [Fact]

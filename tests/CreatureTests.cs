@@ -11,7 +11,7 @@ public class CreatureTests
     static Transform Player => PlayerController.Instance.transform;
     static int Health => PlayerController.Instance.Stats[StatType.health];
 
-    static float Hp(NPCBehaviour n) => (float)typeof(NPCBehaviour).GetField("hp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(n);
+    static float Hp(NPCBehaviour n) => (float)Build.FieldOf(n, "hp").GetValue(n);
 
     static float Dist(Component c) => Vector3.Distance(c.transform.position, Player.position);
 
