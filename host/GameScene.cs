@@ -252,7 +252,7 @@ public static class GameScene
         Btn("Rate", hud, () => main.Rate());
         var win = Add<WinScreen>(Obj("WinScreen", canvas, typeof(RectTransform)));
         win.reward = Label("Reward", win.transform);
-        UiBtn("Next", win.transform, () => main.NextLevel());
+        win.next = UiBtn("Next", win.transform, () => main.NextLevel()).gameObject;
         UiBtn("Restart", win.transform, () => main.Restart());
         UiBtn("Menu", win.transform, () => main.Menu());
         win.gameObject.SetActive(false);

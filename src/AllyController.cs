@@ -64,6 +64,7 @@ public class AllyController : MonoBehaviour
         PlayerPrefs.SetString("TamedAllies", string.Empty);
         PlayerPrefs.SetInt("ChildCount", 0);
         PlayerPrefs.SetInt("AllyCount", 0);
+        StaticData.ally_info.Init(0, 0);
     }
     [ContextMenu("MaxAllies")]
     public void MaxAllies()
@@ -71,5 +72,6 @@ public class AllyController : MonoBehaviour
         PlayerPrefs.SetString("TamedAllies", "0,1,2,3,4");
         PlayerPrefs.SetInt("ChildCount", 3);
         PlayerPrefs.SetInt("AllyCount", 5);
+        StaticData.ally_info.Init(5, 3);
     }
 }

@@ -54,7 +54,7 @@ public class MainConroller : MonoBehaviour{
                 AppAdvisory.VSRATE.RateUsManager.ShowRateUsMessage();
             win_screen.Show(task_controller.Current_task.reward);
 
-            if (StaticData.MissionLevel == StaticData.HigestLevel)
+            if (StaticData.MissionLevel == StaticData.HigestLevel && StaticData.HigestLevel < StaticData.MaxLevel)
             {
                 StaticData.HigestLevel++;
             }
@@ -87,6 +87,7 @@ public class MainConroller : MonoBehaviour{
                 GMHZ_Show.Instance.ShowNow();
             }
             popup.Show("Level UP!");
+            player.AvalvlText.text = StaticData.PlayerLevel.ToString();
            
         }
         gold.text = StaticData.GoldCurrent.ToString();

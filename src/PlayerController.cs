@@ -299,7 +299,7 @@ public class PlayerController : MonoBehaviour
 
     public void AddAlly()
     {
-        Ally ally = (Ally)linked_ojects.First(x => x.interractale_type == InterractableType.Ally);
+        Ally ally = (Ally)linked_ojects.First(x => x.interractale_type == InterractableType.Ally && !(((Ally)x).ally && ((Ally)x).child_flag));
 
         if (!ally.ally)
         {
@@ -488,7 +488,7 @@ public class PlayerController : MonoBehaviour
             else
                 consume();
 
-            dash_button.button.interactable = stats[StatType.energy] >= dash_energy_price;
+            dash_button.button.interactable = stats[StatType.energy] >= dash_energy_price && !dash_button.fill.enabled;
         }
     }
 

@@ -74,7 +74,7 @@ public class StaticData
                         return i;
                 }
 
-                return 0;
+                return levels_to_child.Length;
             }
         }
         public int AllyCapacity
@@ -87,7 +87,7 @@ public class StaticData
                         return i;
                 }
 
-                return 0;
+                return levels_to_ally.Length;
             }
         }
 
@@ -110,14 +110,14 @@ public class StaticData
         {
             get
             {
-                return levels_to_ally[AllyCapacity];
+                return levels_to_ally[Mathf.Min(AllyCapacity, levels_to_ally.Length - 1)];
             }
         }
         public int NextChildLevel
         {
             get
             {
-                return levels_to_child[ChildCapacity];
+                return levels_to_child[Mathf.Min(ChildCapacity, levels_to_child.Length - 1)];
             }
         }
     }
@@ -128,7 +128,7 @@ public class StaticData
     {
         GoldTotal += value;
         GoldCurrent += value;
-        if(GoldTotal > GoldToLevel[PlayerLevel-1])
+        if(PlayerLevel <= GoldToLevel.Length && GoldTotal > GoldToLevel[PlayerLevel-1])
         {
             GoldTotal -= GoldToLevel[PlayerLevel - 1];
             PlayerLevel++;

@@ -5,11 +5,13 @@ using UnityEngine.UI;
 public class WinScreen : MonoBehaviour
 {
     public Text reward;
+    public GameObject next;
 
     public void Show(int reward)
     {
         gameObject.SetActive(true);
         this.reward.text = reward.ToString();
+        next.SetActive(StaticData.MissionLevel < StaticData.MaxLevel);
         MainConroller.Instance.Pause();
     }
 }

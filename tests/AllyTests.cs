@@ -107,6 +107,9 @@ public class AllyTests
         Assert.Equal(0.5f, child.localScale.x, 3);
         Assert.Equal(1, PlayerPrefs.GetInt("ChildCount"));
         Assert.True(Find("Baby1").activeSelf);
+        StaticData.PlayerLevel = 15;
+        Find("Orca2").transform.position = Player.position + new Vector3(0, 0, -5);
+        Assert.Contains("allies 3: Orca1, Orca2, Child", Play.Run("wait 0.2", "tap Ally", "screen"));
         Away();
         float far = Vector3.Distance(child.position, Player.position);
         Play.Run("wait 3");
@@ -118,7 +121,7 @@ public class AllyTests
     {
         Game(level: 20);
         Play.Run("send AllyController MaxAllies");
-        NextRun(false);
+        NextRun();
         Assert.Contains("allies 8", Play.Run("tap Level1", "wait 0.5", "screen"));
         for (int i = 1; i <= 5; i++)
             Assert.True(Vector3.Distance(Find("Orca" + i).transform.position, new Vector3(i * 15 - 45, -5, -25)) < 0.01f);
@@ -136,7 +139,7 @@ public class AllyTests
         Assert.False(orca.anim.GetBool("Agrro"));
 
         Play.Run("send AllyController ClearAllyData");
-        NextRun(false);
+        NextRun();
         Assert.Contains("allies 0", Play.Run("tap Level1", "wait 0.5", "screen"));
     }
 

@@ -94,6 +94,7 @@ public class CreatureTests
         string screen = Play.Run("screen");
         Assert.Contains("text PopupText: Level UP!", screen);
         Assert.Contains("text Gold: 20", screen);
+        Assert.Contains("text Level: 2", screen);
         Assert.Equal(2, StaticData.PlayerLevel);
         popups = Play.Find("MonoPull").transform.Find("Popup").GetComponentsInChildren<InGamePopup>();
         Assert.Contains(popups, p => p.text.text == "+20" && p.text.color.b == Color.yellow.b && p.text.color.g == Color.yellow.g);

@@ -197,6 +197,10 @@ public class MissionTests
         Assert.Equal(5, PlayerPrefs.GetInt("HigestLevel"));
         Assert.Contains("scene Menu", Play.Run("tap Win", "tap Menu", "wait 0.5", "screen"));
         Assert.Equal(5, PlayerPrefs.GetInt("HigestLevel"));
+        Open(40, level: 30);
+        Assert.DoesNotContain("button Next", Play.Run("tap Win", "screen"));
+        Assert.Equal(2250, PlayerPrefs.GetInt("GoldCurrent"));
+        Assert.Equal(40, StaticData.HigestLevel);
     }
 
     [Fact]

@@ -142,6 +142,7 @@ public class PlayerTests
         string dash = Play.Run("tap Dash", "wait 1", "screen");
         Assert.True(Pos(dash).z - z0 > 38);
         Assert.InRange(Stat(dash, "energy"), 77, 80);
+        Assert.Contains("button Dash off", dash);
         float z1 = Pos(Play.Run("wait 2.1", "screen")).z;
         Assert.True(Pos(Play.Run("wait 1", "screen")).z - z1 < 22);
         Assert.Contains("button Dash on", Play.Run("screen"));

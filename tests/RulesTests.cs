@@ -21,6 +21,9 @@ public class StaticDataTests
         StaticData.AddGold(100);
         Assert.Equal(3, StaticData.PlayerLevel);
         Assert.Equal(20, StaticData.GoldTotal);
+        StaticData.PlayerLevel = 30;
+        StaticData.AddGold(30000);
+        Assert.Equal(30, StaticData.PlayerLevel);
     }
 
     [Fact]
@@ -49,6 +52,12 @@ public class StaticDataTests
         Assert.True(info.AllyAllowed && info.ChildAllowed);
         info.Init(3, 2);
         Assert.False(info.AllyAllowed || info.ChildAllowed);
+        StaticData.PlayerLevel = 35;
+        Assert.Equal(4, info.AllyCapacity);
+        Assert.Equal(3, info.ChildCapacity);
+        info.Init(4, 3);
+        Assert.Equal(35, info.NextAllyLevel);
+        Assert.Equal(30, info.NextChildLevel);
     }
 }
 
