@@ -44,8 +44,9 @@ public static class GameScene
         cap.height = 4; cap.radius = 1;
         var pc = player.GetComponent<PlayerController>();
         pc.anim = player.GetComponent<Animator>();
-        pc.anim.controller = new AnimatorController("Move", St("Move", 1, null, null, new MotionSpeedSMB()),
-            new AnimatorState("Attack", 0.5f, "Attack"), new AnimatorState("Eat", 0.5f, "Eat"));
+        pc.anim.controller = new AnimatorController("Move", new[] { St("Move", 1, null, null, new MotionSpeedSMB()),
+            new AnimatorState("Attack", 0.5f, "Attack"), new AnimatorState("Eat", 0.5f, "Eat") }
+            .Concat(new[] { "SwimUp", "SwimDown", "SwimLeft", "SwimRight" }.Select(s => new AnimatorState(s, 1, s))).ToArray());
         var sercher = Obj("InterractableSercher", player.transform, typeof(SphereCollider), typeof(InterractableSercher));
         Sphere(sercher, 8);
         pc.inter_serch = sercher.GetComponent<InterractableSercher>();
@@ -268,7 +269,7 @@ public static class GameScene
         // The tutorial: 17 steps, the menu and upgrades buttons as its referred objects.
         var tut = Add<TutorialController>(Obj("Tutorial", canvas, typeof(RectTransform)));
         tut.clicker = Btn("Clicker", tut.transform);
-        tut.popup = (RectTransform)Obj("TutorialPopup", tut.transform, typeof(RectTransform)).transform;
+        tut.popup = (RectTransform)Img("TutorialPopup", tut.transform).transform;
         tut.message = Label("TutorialText", tut.popup);
         tut.arrow = (RectTransform)Img("TutorialArrow", tut.transform, "Arrow").transform;
         tut.whale_menu = (RectTransform)whale.transform;
@@ -358,6 +359,7 @@ public static class GameScene
     static NPCBehaviour Creature(string key, Transform parent, Vector3 pos, AnimatorController ctl, Type type, float size, int hp, int damage, int reward)
     {
         var g = Obj(key, parent, pos, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AnimationEventRef), type);
+        g.tag = "Animal";
         g.GetComponent<Rigidbody>().useGravity = false;
         var cap = g.GetComponent<CapsuleCollider>();
         cap.height = size; cap.radius = size / 4;
@@ -407,6 +409,7 @@ public static class GameScene
     static Ally Orca(string name, Transform parent, Vector3 pos, AnimatorController ctl)
     {
         var g = Obj(name, parent, pos, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator), typeof(AnimationEventRef), typeof(Ally));
+        g.tag = "ally";
         g.GetComponent<Rigidbody>().useGravity = false;
         var cap = g.GetComponent<CapsuleCollider>();
         cap.height = 6; cap.radius = 1.5f;

@@ -85,7 +85,7 @@ public static class Host
             case "screen": Console.Write(Screen()); break;
             case "send":
                 if (g == null) Console.WriteLine("no object " + w[1]);
-                else g.SendMessage(MenuMethod(g, w[2]) ?? w[2]);
+                else g.SendMessage(MenuMethod(g, w[2]) ?? w[2], w.Length < 4 ? null : int.TryParse(w[3], out int n) ? n : Find(w[3])?.transform);
                 break;
             default: Console.WriteLine("unknown command " + w[0]); break;
         }
@@ -114,6 +114,13 @@ public static class Host
         }
         foreach (var i in live.SelectMany(g => g.GetComponents<Indicator>()))
             s.AppendLine(string.Format(CultureInfo.InvariantCulture, "indicator {0}: {1:0.00}{2}", i.name, i.Value, i.Panic ? " panic" : ""));
+        foreach (var sl in live.SelectMany(g => g.GetComponents<Slider>()))
+            s.AppendLine(string.Format(CultureInfo.InvariantCulture, "slider {0}: {1:0.00}", sl.name, sl.value));
+        foreach (var i in live.SelectMany(g => g.GetComponents<Image>()).Where(i => i.enabled && i.color.a > 0 && i.GetComponent<Button>() == null))
+            s.AppendLine(string.Format(CultureInfo.InvariantCulture, "image {0} sprite {1} colour ({2:0.##}, {3:0.##}, {4:0.##}, {5:0.##}) at ({6:0.#}, {7:0.#}) turned {8:0}",
+                i.name, i.sprite?.name ?? "none", i.color.r, i.color.g, i.color.b, i.color.a, i.transform.localPosition.x, i.transform.localPosition.y, i.transform.localRotation.eulerAngles.z));
+        foreach (var m in live.SelectMany(g => g.GetComponents<TextMesh>()))
+            s.AppendLine("label " + m.name + ": " + m.text);
         var rig = UnityEngine.Object.FindObjectOfType<MobileControlRig>();
         if (rig != null) s.AppendLine("stick " + (rig.StickShown ? "shown" : "hidden"));
         var p = PlayerController.Instance;

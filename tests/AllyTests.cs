@@ -148,7 +148,7 @@ public class AllyTests
     {
         Game();
         var old = Find("OldAlly");
-        var animal = new GameObject("Animal", typeof(SphereCollider)) { tag = "Animal" };
+        var animal = Find("WildShark");
         animal.transform.position = old.transform.position;
         Play.Run("wait 0.1");
         Assert.Same(animal, Field(old.GetComponent<allyScript>(), "enemy"));
@@ -158,9 +158,10 @@ public class AllyTests
 
         var neutral = Find("NeutralToAlly");
         Find("Ally").SetActive(true);
-        old.transform.position = neutral.transform.position;
+        var orca = Find("Orca1").transform;
+        orca.position = neutral.transform.position;
         Play.Run("wait 0.1");
-        old.transform.position += new Vector3(0, 0, 50);
+        orca.position += new Vector3(0, 0, 50);
         Play.Run("wait 0.1");
         Assert.False(Find("Ally").activeSelf);
         var script = neutral.GetComponent<neutralToAlly>();

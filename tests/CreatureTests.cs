@@ -75,6 +75,12 @@ public class CreatureTests
         tuna.transform.position = Player.position + new Vector3(0, 0, -70);
         Play.Run("wait 0.7");
         Assert.NotEqual(States.Panic, tuna.state);
+
+        BotController.Instance.max_objects = 0;
+        shark.TakeDamage(1000);
+        Play.Run("wait 9");
+        Assert.Same(shark, Near("Shark", new Vector3(0, 0, 15)));
+        PlayerTests.Until(() => shark.anim.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
     }
 
     [Fact]

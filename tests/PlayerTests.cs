@@ -34,7 +34,7 @@ public class PlayerTests
 
     static int Stat(string screen, string stat) { return (int)Num(screen, " " + stat + @" (\d+)/"); }
 
-    static void Until(Func<bool> done)
+    internal static void Until(Func<bool> done)
     {
         for (int i = 0; i < 100 && !done(); i++) Play.Run("wait 0.1");
         Assert.True(done());
@@ -56,6 +56,7 @@ public class PlayerTests
         Assert.Contains("heading 60 ", Play.Run("stick 1 0", "wait 1", "stick 0 0", "screen"));
         string up = Play.Run("drag HeigthSlider 1", "wait 2", "lift HeigthSlider", "screen");
         Assert.Equal(0, Pos(up).y);
+        Assert.True(P.anim.GetCurrentAnimatorStateInfo(0).IsName("SwimUp"));
         Assert.Equal(0, P.heigth_slider.value);
         string down = Play.Run("drag HeigthSlider 0", "wait 1", "lift HeigthSlider", "screen");
         Assert.InRange(Pos(down).y, -27, -24);

@@ -75,6 +75,9 @@ namespace UnityEngine
 
         public void Stop() => stopped = true;
 
+        // On deactivation, as Unity's default (keepAnimatorControllerStateOnDisable off): back to the default state, parameters cleared.
+        internal void Rewind() { state = null; time = 0; stopped = false; bools.Clear(); floats.Clear(); triggers.Clear(); }
+
         void Call(Action<StateMachineBehaviour, AnimatorStateInfo> f)
         {
             var info = GetCurrentAnimatorStateInfo(0);

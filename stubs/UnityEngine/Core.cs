@@ -316,7 +316,8 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition;
+        // With centred anchors: the x and y of the local position.
+        public Vector2 anchoredPosition { get { return new Vector2(localPosition.x, localPosition.y); } set { localPosition.x = value.x; localPosition.y = value.y; } }
         public Vector2 sizeDelta;
     }
 
@@ -562,6 +563,7 @@ namespace UnityEngine
             foreach (var c in g.components.ToArray())
             {
                 if (on && c is AudioSource a && a.enabled && a.playOnAwake) a.Play();
+                if (!on && c is Animator an) an.Rewind();
                 if (!(c is MonoBehaviour mb) || !mb) continue;
                 if (on) Wake(mb);
                 else
