@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The win window: shows the reward and stops time; its Next, Restart and Menu buttons call MainConroller.
+// The win window: shows the reward and stops time; its Next (hidden after the last mission), Restart and Menu buttons call MainConroller.
 public class WinScreen : MonoBehaviour
 {
     public Text reward;
