@@ -299,7 +299,7 @@ public class PlayerController : MonoBehaviour
 
     public void AddAlly()
     {
-        Ally ally = (Ally)linked_ojects.First(x => x.interractale_type == InterractableType.Ally && !(((Ally)x).ally && ((Ally)x).child_flag));
+        Ally ally = linked_ojects.OfType<Ally>().First(x => !(x.ally && x.child_flag));
 
         if (!ally.ally)
         {

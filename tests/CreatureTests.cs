@@ -80,7 +80,7 @@ public class CreatureTests
         shark.TakeDamage(1000);
         Play.Run("wait 9");
         Assert.Same(shark, Near("Shark", new Vector3(0, 0, 15)));
-        PlayerTests.Until(() => shark.anim.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
+        Play.Until(() => shark.anim.GetCurrentAnimatorStateInfo(0).IsName("Attack"));
     }
 
     [Fact]

@@ -71,4 +71,11 @@ public static class Play
     }
 
     public static GameObject Find(string name) { return Host.Find(name); }
+
+    // Runs frames until done holds, ten seconds at most.
+    public static void Until(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++) Run("wait 0.1");
+        Assert.True(done());
+    }
 }

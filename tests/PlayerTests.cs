@@ -34,12 +34,6 @@ public class PlayerTests
 
     static int Stat(string screen, string stat) { return (int)Num(screen, " " + stat + @" (\d+)/"); }
 
-    internal static void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 100 && !done(); i++) Play.Run("wait 0.1");
-        Assert.True(done());
-    }
-
     static float Hp(string screen, string creature) { return Num(screen, "creature " + creature + @" .* hp ([\d.]+)/"); }
 
     [Fact]
@@ -156,7 +150,7 @@ public class PlayerTests
     {
         Start();
         P.Stats[StatType.hunger] = 1; P.Stats[StatType.water] = 1;
-        Until(() => P.Stats[StatType.hunger] == 0);
+        Play.Until(() => P.Stats[StatType.hunger] == 0);
         Assert.Contains("indicator HungerBar: 0.00\n", Play.Run("screen"));
         Assert.Equal(100, P.Stats[StatType.health]);
         string hungry = Play.Run("wait 2.05", "screen");
@@ -165,7 +159,7 @@ public class PlayerTests
         Assert.True(P.hunger_indicator.anim.GetBool("LOW"));
         Assert.True(Play.Find("DamagePopup").activeSelf);
         int health = P.Stats[StatType.health];
-        Until(() => P.Stats[StatType.water] == 0);
+        Play.Until(() => P.Stats[StatType.water] == 0);
         Assert.Equal(health - 1, P.Stats[StatType.health]);
         Assert.Contains("indicator WaterBar: 0.00 panic", Play.Run("wait 5", "screen"));
     }
@@ -268,7 +262,7 @@ public class PlayerTests
     {
         Start();
         Play.Run("stick 0 1");
-        Until(() => P.Stats[StatType.energy] == 99);
+        Play.Until(() => P.Stats[StatType.energy] == 99);
         Assert.Equal(96, Stat(Play.Run("wait 3.05", "screen"), "energy"));
         P.Stats[StatType.energy] = 50;
         float z = P.position.z;
@@ -287,7 +281,7 @@ public class PlayerTests
     {
         Start();
         P.Stats[StatType.water] = 80;
-        Until(() => P.Stats[StatType.water] == 79);
+        Play.Until(() => P.Stats[StatType.water] == 79);
         P.transform.position = new Vector3(0, 0, 0);
         Assert.Equal(79, Stat(Play.Run("wait 4.9", "screen"), "water"));
         Assert.InRange(Stat(Play.Run("wait 1.1", "screen"), "water"), 85, 89);
