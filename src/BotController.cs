@@ -45,9 +45,9 @@ public class BotController : MonoBehaviour
         while (true)
         {
             yield return wfs;
-            for (int i = 0; i < objects_spawned.Count; i++)
+            for (int i = objects_spawned.Count - 1; i >= 0; i--)
             {
-                if (Vector3.SqrMagnitude(objects_spawned[i].position - player.position) > destroy_radius_sqr && !objects_spawned[i].NPC.DotReturnPullWhileNotEated)
+                if (Vector3.SqrMagnitude(objects_spawned[i].position - player.position) > destroy_radius_sqr && (objects_spawned[i].NPC == null || !objects_spawned[i].NPC.DotReturnPullWhileNotEated))
                 {
                     ReturnInPull(objects_spawned[i]);
                 }
@@ -63,7 +63,7 @@ public class BotController : MonoBehaviour
     {
         pull.Return(node.obj, node.pull_key);
         objects_spawned.Remove(node);
-        node.NPC.DotReturnPullWhileNotEated = false;
+        if (node.NPC != null) node.NPC.DotReturnPullWhileNotEated = false;
     }
 
     void Update()
@@ -191,7 +191,7 @@ public class BotController : MonoBehaviour
         if (node == null) { return; }
         ReturnInPull(node);
 
-        OnEated?.Invoke(node.NPC);
+        OnEated?.Invoke(sender);
     }
 
     public event System.Action<Food> OnEated;

@@ -65,6 +65,7 @@ public class FollwingAnimals : MonoBehaviour {
                 if (distance > Sqr_Range)
                 {
                     move_speed = MainConroller.Instance.player.base_speed * MainConroller.Instance.player.speed_multipler;
+                    rotation_speed = 2f;
                 }
                 else
                 {

@@ -13,11 +13,11 @@ public class NPCAutoBattleRange : MonoBehaviour {
     }
     private void OnEnable()
     {
-        StartCoroutine(cr_Check());
+        StartCoroutine("cr_Check");
     }
     private void OnDisable()
     {
-        StopCoroutine(cr_Check());
+        StopCoroutine("cr_Check");
     }
 
 

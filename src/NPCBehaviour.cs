@@ -413,7 +413,7 @@ public class NPCBehaviour : Food
             }
 
             // With hp 6 and max_hp 10 the bar shows 0.6.
-            indicator.value = hp / max_hp;
+            if (indicator != null) indicator.value = hp / max_hp;
             ToBattleState();
         }
     }
@@ -449,9 +449,9 @@ public class NPCBehaviour : Food
     IEnumerator cr_Die()
     {
 
-        indicator.value = 0;
+        if (indicator != null) indicator.value = 0;
         anim.Play("Death");
-        indicator.Hide();
+        if (indicator != null) indicator.Hide();
         if (eatable_corpse)
         {
             enable_to_eat = true;

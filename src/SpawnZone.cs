@@ -59,7 +59,8 @@ public class SpawnZone :MonoBehaviour
         RaycastHit hitInfo;
         Ray ray = new Ray(spawn_position, -Vector3.up);
 
-        Physics.Raycast(ray, out hitInfo, 500f, layer_mask);
+        if (!Physics.Raycast(ray, out hitInfo, 500f, layer_mask))
+            return spawn_position - Vector3.up * _aux_height;
 
         return hitInfo.point;
     }

@@ -54,6 +54,15 @@ public class CreatureTests
         Play.Run("key C");
         Assert.Contains("Spawn Tuna", log.ToString());
         Assert.Contains(bots.GetSpawnedObjects().Except(before), n => n.task_keys[0] == "Tuna" && !n.DotReturnPullWhileNotEated);
+
+        bots.keys = new[] { "Fish" };
+        Player.position = new Vector3(0, -5, 0);
+        Play.Run("wait 3");
+        var fish = Play.Find("MonoPull").transform.Find("Fish").GetComponentsInChildren<Food>();
+        fish[0].Eated();
+        Player.position = new Vector3(0, -5, 1000);
+        Play.Run("wait 2");
+        Assert.All(fish, f => Assert.True(!f.gameObject.activeSelf || Dist(f) < 200));
     }
 
     [Fact]
@@ -264,6 +273,11 @@ public class CreatureTests
             Play.Run("wait 1.1");
             Assert.Equal(States.Idle, n.state);
         }
+        var b = Near("Barracuda", new Vector3(0, 0, 22));
+        Play.Run("wait 0.1");
+        b.GetComponent<NPCAutoBattleRange>().enabled = false;
+        Play.Run("wait 1.1");
+        Assert.Equal(States.Idle, b.state);
     }
 
     [Fact]
@@ -284,6 +298,12 @@ public class CreatureTests
         Assert.Equal(0, Hp(seal));
         seal.ToSimpleState();
         Assert.Equal(States.Agressive, seal.state);
+
+        var tuna = Near("Tuna", new Vector3(0, 0, -50));
+        tuna.indicator = null;
+        tuna.TakeDamage(4);
+        tuna.TakeDamage(100);
+        Assert.True(tuna.enable_to_eat);
     }
 
     [Fact]
