@@ -138,7 +138,7 @@ public class MenuController : MonoBehaviour
         float timeCounter = 0f;
         while(timeCounter < time)
         {
-            timeCounter += Time.fixedDeltaTime;
+            timeCounter += Time.unscaledDeltaTime;
             ProgressBar.value = timeCounter / time;
             yield return null;
         }

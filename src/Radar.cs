@@ -1,9 +1,9 @@
 /*
  * Draws creatures around the player on a radar image that turns with the player's yaw. Each frame
  * it hides all markers and gathers active NPCs from BotController plus the NPCs found at Start. It
- * then places one child Image per creature at its x/z offset from the player, coloured by threat.
- * Transforms passed to AddToRadar follow them in green. Markers start at child index 2, so the
- * first two images are never recoloured or moved.
+ * then places one child Image per active creature at its x/z offset from the player, coloured by
+ * threat. Transforms passed to AddToRadar follow them in green. Markers start at child index 2, so
+ * the first two images are never recoloured or moved; what finds no marker left is not shown.
  */
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -72,21 +72,20 @@ public class Radar : MonoBehaviour
             }
         }
 
-        if (questNPCes == null || questNPCes.Count == 0)
+        if (questNPCes != null && questNPCes.Count > 0)
         {
-            return;
+            questNPCes.RemoveAll(npc => npc == null);
+            npces.AddRange(questNPCes);
         }
-
-        questNPCes.RemoveAll(npc => npc == null);
-        npces.AddRange(questNPCes);
 
 
         int j = 2;
         foreach (var bot in npces)
         {
-            if (bot == null)
+            if (j >= botColor.Length) break;
+            if (bot == null || !bot.gameObject.activeSelf)
             {
-                return;
+                continue;
             }
 
             Vector3 targetDir = bot.transform.position - playerTransform.position;
@@ -130,6 +129,7 @@ public class Radar : MonoBehaviour
             
             foreach (var npc in AddedNpc)
             {
+                if (j >= botColor.Length) break;
                 Vector3 targetDir = npc.position - playerTransform.position;
                 if (targetDir.sqrMagnitude < 4950f)
                 {

@@ -58,6 +58,7 @@ public class SetObjActiveOnLevel : MonoBehaviour
                 }
 
                 Debug.LogFormat("b = " + b);
+                if (b == null) continue;
                 Debug.LogFormat("key = {0}", b.task_keys);
 
                 if (b.task_keys.ToList().Contains(key) && b.isQuest)

@@ -82,7 +82,7 @@ public class Task
 
 	public Task Copy()
 	{
-		List<TaskKeyValuePair> new_list = new List<TaskKeyValuePair>(task_keys_values);
+		List<TaskKeyValuePair> new_list = task_keys_values.Select(x => new TaskKeyValuePair(x)).ToList();
 		return new Task
 		{
 			task_keys_values = new_list,

@@ -188,6 +188,7 @@ public class TaskController : MonoBehaviour
 			{
                 GetComponent<SphereCollider> ().radius = current_task.radius;
                 transform.position = current_task.point.position;
+                StopCoroutine ("cr_FollowDestination");
                 StartCoroutine ("cr_FollowDestination");
                 arrow.gameObject.SetActive (true);
             }

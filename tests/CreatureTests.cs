@@ -189,6 +189,17 @@ public class CreatureTests
         Assert.Equal(Color.green, Marker(tuna.transform));
         Assert.Equal(0, Marker(far.transform).a);
         Assert.Equal(Color.green, Marker(kelp));
+
+        // Markers run out, the world's creatures and the shark go, the seal hides over the tuna.
+        int errors = Engine.Exceptions;
+        for (int i = 0; i < 60; i++) radar.GetComponent<Radar>().AddToRadar(kelp);
+        foreach (var n in Object.FindObjectsOfType<NPCBehaviour>().Except(BotController.Instance.GetSpawnedObjects())) Object.Destroy(n.gameObject);
+        Object.Destroy(shark.gameObject);
+        seal.transform.position = tuna.transform.position;
+        seal.gameObject.SetActive(false);
+        Play.Run("wait 0.1");
+        Assert.Equal(errors, Engine.Exceptions);
+        Assert.Equal(Color.green, Marker(tuna.transform));
     }
 
     [Fact]

@@ -92,6 +92,7 @@ public class MissionTests
         Assert.True(first.GetComponent<NPCBehaviour>().DotReturnPullWhileNotEated);
         KillTarget();
         Assert.Contains("text MissionProgress: 1/3", Play.Run("screen"));
+        Assert.Equal(3, TC.tasks[1].TotalReq);
         var next = TC.Current_task.point.GetComponent<NPCBehaviour>();
         Assert.NotSame(first, next.transform);
         Assert.False(next.Dead);
