@@ -262,7 +262,7 @@ public class PlayerController : MonoBehaviour
         }
 
         anim.SetTrigger("Eat");
-        btn_eat_image.gameObject.SetActive(nearest.Length > 1);
+        btn_eat_image.gameObject.SetActive(linked_ojects.Any(x => x.interractale_type == InterractableType.Food));
     }
 
     void AllyFound(Ally ally)
@@ -344,7 +344,7 @@ public class PlayerController : MonoBehaviour
 
     void SetMotionAnimation()
     {
-        if (!anim.GetCurrentAnimatorStateInfo(0).IsName("Attack") || !anim.GetCurrentAnimatorStateInfo(0).IsName("Eat"))
+        if (!anim.GetCurrentAnimatorStateInfo(0).IsName("Attack") && !anim.GetCurrentAnimatorStateInfo(0).IsName("Eat"))
         {
             if (heigth_slider.value > 0.4f)
                 anim.SetTrigger("SwimUp");

@@ -128,7 +128,7 @@ public class StaticData
     {
         GoldTotal += value;
         GoldCurrent += value;
-        if(PlayerLevel <= GoldToLevel.Length && GoldTotal > GoldToLevel[PlayerLevel-1])
+        while(PlayerLevel <= GoldToLevel.Length && GoldTotal > GoldToLevel[PlayerLevel-1])
         {
             GoldTotal -= GoldToLevel[PlayerLevel - 1];
             PlayerLevel++;

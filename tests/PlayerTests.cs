@@ -54,6 +54,8 @@ public class PlayerTests
         Assert.Equal(0, P.heigth_slider.value);
         string down = Play.Run("drag HeigthSlider 0", "wait 1", "lift HeigthSlider", "screen");
         Assert.InRange(Pos(down).y, -27, -24);
+        Play.Run("wait 2.5", "tap Attack", "wait 0.1", "drag HeigthSlider 1", "wait 0.1", "lift HeigthSlider", "wait 0.5");
+        Assert.True(P.anim.GetCurrentAnimatorStateInfo(0).IsName("Move"));
     }
 
     [Fact]
@@ -95,6 +97,7 @@ public class PlayerTests
         string drank = Play.Run("tap Eat", "wait 0.1", "screen");
         Assert.Contains("[sound] Drink", drank);
         Assert.Equal(100, Stat(drank, "water"));
+        Assert.Contains("button Eat on", drank);
         Assert.NotNull(Play.Find("Spring"));
 
         Beside("WildSeal");
