@@ -86,7 +86,7 @@ public static class GameScene
         Add<PopupScaler>(popupProto, p => p.target = cam.transform);
         popupProto.SetActive(false);
         var npcAnim = new AnimatorController("Idle", new AnimatorState("Idle"),
-            St("Attack", 0.5f, "AttackEnable", new[] { "Agrro", "AttackRange" }, new NPCAttackSMB()), new AnimatorState("Death", 1));
+            St("Attack", 0.5f, "AttackEnable", new[] { "Agrro", "AttackRange" }, new NPCAttackSMB()), new AnimatorState("Death", float.PositiveInfinity)); // Death has no exit: the body keeps its last pose
         Proto(poolObj, Creature("Tuna", null, Vector3.zero, npcAnim, typeof(NPCBehaviour), 2, 10, 0, 20));
         Proto(poolObj, Creature("Seal", null, Vector3.zero, npcAnim, typeof(NPCBehaviour), 3, 25, 3, 40));
         Proto(poolObj, Creature("Shark", null, Vector3.zero, npcAnim, typeof(NPCAgressiveBehaviour), 4, 40, 6, 60));

@@ -419,13 +419,13 @@ public class NPCBehaviour : Food
     }
 
     /// <summary>
-    /// Also stops the animator on every read once hp is zero.
+    /// Also stops the animator on every read once hp is zero, unless it is playing its death.
     /// </summary>
     public bool Dead
     {
         get
         {
-            if (hp <= 0)
+            if (hp <= 0 && !anim.GetCurrentAnimatorStateInfo(0).IsName("Death"))
             {
                 anim.Stop();
             }

@@ -114,6 +114,7 @@ public class CreatureTests
         popups = Play.Find("MonoPull").transform.Find("Popup").GetComponentsInChildren<InGamePopup>();
         Assert.Contains(popups, p => p.text.text == "+20" && p.text.color.b == Color.yellow.b && p.text.color.g == Color.yellow.g);
         Assert.True(tuna.anim.GetCurrentAnimatorStateInfo(0).IsName("Death"));
+        Assert.False((bool)Build.FieldOf(tuna.anim, "stopped").GetValue(tuna.anim));
         Assert.Equal(InterractableType.Food, tuna.interractale_type);
         Assert.True(tuna.indicator.sr_back.color.a <= 0);
 

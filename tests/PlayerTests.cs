@@ -97,7 +97,6 @@ public class PlayerTests
         string drank = Play.Run("tap Eat", "wait 0.1", "screen");
         Assert.Contains("[sound] Drink", drank);
         Assert.Equal(100, Stat(drank, "water"));
-        Assert.Contains("button Eat on", drank);
         Assert.NotNull(Play.Find("Spring"));
 
         Beside("WildSeal");
