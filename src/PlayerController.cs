@@ -321,7 +321,7 @@ public class PlayerController : MonoBehaviour
     {
         ally.child_flag = true;
 
-        GameObject obj = (GameObject)Instantiate(ally.prefab);
+        GameObject obj = Instantiate(ally.prefab);
 
         obj.transform.position = position + Vector3.right * 5;
         obj.transform.SetParent(ally.transform.parent);
@@ -370,7 +370,7 @@ public class PlayerController : MonoBehaviour
         float vertical = joystic_value.y;
         float verticalPos = 0;
 
-        float energy_percent = Mathf.Clamp((float)stats[StatType.energy] / (float)stats.GetMaxValue(StatType.energy), 0.3f, 1.0f);
+        float energy_percent = Mathf.Clamp((float)stats[StatType.energy] / stats.GetMaxValue(StatType.energy), 0.3f, 1.0f);
 
         motion_speed = 0;
 
@@ -452,7 +452,7 @@ public class PlayerController : MonoBehaviour
 
     void UpdateIndicator(StatType type, int val)
     {
-        indicators[type].Value = (float)val / (float)stats.GetMaxValue(type);
+        indicators[type].Value = (float)val / stats.GetMaxValue(type);
     }
 
     IEnumerator cr_EnergyConsume()

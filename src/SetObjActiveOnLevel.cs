@@ -181,7 +181,7 @@ public class SetObjActiveOnLevel : MonoBehaviour
 
                 st.Center = task.point;
 
-                Center cnt = Instantiate(center)as Center;
+                Center cnt = Instantiate(center);
                 cnt.transform.SetParent(t);
                 task.point = cnt.transform;
 
