@@ -106,7 +106,6 @@ public class BotController : MonoBehaviour
     {
         bool result = false;
         var list_lenght = new List<float>();
-        int arr_index = 0;
         var list = GetNPCWithNeededKey(key);
         foreach (var item in list)
         {

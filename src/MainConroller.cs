@@ -65,8 +65,7 @@ public class MainConroller : MonoBehaviour{
         gold.text = StaticData.GoldCurrent.ToString();
         GMHZ_Show.Instance.show_on_timer = StaticData.MissionLevel == 0;
         GMHZ_Show.Instance.ShowNow();
-        int a = PlayerPrefs.GetInt("TutorialCompleted", 0);
-        if (a == 0)
+        if (PlayerPrefs.GetInt("TutorialCompleted", 0) == 0)
         {
             Tutor.Show();
         }

@@ -43,8 +43,6 @@ public class MenuController : MonoBehaviour
         GLG_Block.gameObject.SetActive(true);
         Blocks.Add(GLG_Block.gameObject);
 
-        Vector2 LevelsSize = Levels.GetComponent<RectTransform>().sizeDelta;
-
         GridLayoutGroup grid_block = Levels.GetComponent<GridLayoutGroup>();
         Spacing = grid_block.spacing.x;
         grid_block.padding.left = (int)Spacing / 2;

@@ -33,9 +33,8 @@ public class MissionaPoints : MonoBehaviour
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform child = transform.GetChild(i);
-            string some = string.Empty;
-            some = Regex.Match(child.name, "[0-9]+").Value;
-            Points.Add(some, child);
+            string key = Regex.Match(child.name, "[0-9]+").Value;
+            Points.Add(key, child);
             points.Add(child);
 
 

@@ -183,7 +183,6 @@ public class PlayerController : MonoBehaviour
     {
         stats[StatType.energy] -= jump_energy_price;
 
-        Vector3 tmp_vel = rb.velocity;
         jumping = true;
         float t = 0;
         Vector3 start_rotation = trans.eulerAngles;

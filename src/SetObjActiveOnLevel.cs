@@ -149,7 +149,6 @@ public class SetObjActiveOnLevel : MonoBehaviour
     public void SetReach()
     {
         MainConroller controller = MainConroller.Instance;
-        MissionaPoints MP = controller.task_controller.MP;
         controller.task_controller.ParseMissions();
         MonoPull pull = controller.pull;
         pull.InitForEditor();
@@ -230,7 +229,6 @@ public class SetObjActiveOnLevel : MonoBehaviour
     public void SetSave()
     {
         MainConroller controller = MainConroller.Instance;
-        MissionaPoints MP = controller.task_controller.MP;
         MonoPull pull = controller.pull;
         pull.InitForEditor();
 

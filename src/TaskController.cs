@@ -349,9 +349,8 @@ public class TaskController : MonoBehaviour
 		var split_lines = text.Split('\n').ToList();
 	    foreach (var line in split_lines)
 		{
-			var nline = line;
 			var index = split_lines.IndexOf(line);
-			tasks[index].description = nline;
+			tasks[index].description = line;
 		}
 	}
 
