@@ -19,7 +19,7 @@ public class Food : MonoBehaviour, IInterractable
         int hp = 0, hunger = 0;
         foreach (StatValuePair pair in values)
         {
-            if (pair.type == StatType.HealthPoints)
+            if (pair.type == StatType.health)
             {
                 hp = pair.value;
             }

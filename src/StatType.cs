@@ -3,6 +3,5 @@ public enum StatType
     health,
     energy,
     hunger,
-    water,
-    HealthPoints = health
+    water
 }
