@@ -242,18 +242,18 @@ public class BotController : MonoBehaviour
     {
         error = false;
         Vector2 rnd_pos_circle = new Vector2();
-        bool flag = false,
+        bool flag_circle = false,
              flag_point = false;
         RaycastHit hit = new RaycastHit(), _hit = new RaycastHit();
 
         int iter_counter = 100;
         while (!flag_point)
         {
-            while (!flag)
+            while (!flag_circle)
             {
                 rnd_pos_circle = Random.insideUnitCircle * max_spawn_radius;
 
-                flag = (rnd_pos_circle.x * rnd_pos_circle.x + rnd_pos_circle.y * rnd_pos_circle.y > min_spawn_radius * min_spawn_radius);
+                flag_circle = (rnd_pos_circle.x * rnd_pos_circle.x + rnd_pos_circle.y * rnd_pos_circle.y > min_spawn_radius * min_spawn_radius);
 
                 iter_counter--;
                 if (iter_counter <= 0)
@@ -271,7 +271,7 @@ public class BotController : MonoBehaviour
             Ray _ray = new Ray(hit.point, -Vector3.up);
             Physics.Raycast(_ray, out _hit);
             flag_point = (hit.collider != null && hit.collider.gameObject.layer == obj_with_allowed_layer.layer && _hit.distance > 10);
-            flag = false;
+            flag_circle = false;
         }
 
         Vector3 pos = new Vector3(hit.point.x, Random.Range(_hit.point.y, hit.point.y), hit.point.z);

@@ -5,16 +5,16 @@ using UnityEngine.UI;
 // главный контроллер игры
 public class MainConroller : MonoBehaviour{
 
-    static MainConroller instasne = null;
+    static MainConroller instance = null;
     public static MainConroller Instance
     {
         get
         {
-            if (instasne == null)
+            if (instance == null)
             {
-                instasne = FindObjectOfType<MainConroller>();
+                instance = FindObjectOfType<MainConroller>();
             }
-            return instasne;
+            return instance;
         }
     }
 

@@ -26,7 +26,7 @@ public class Radar : MonoBehaviour
 
     private float x;
     private float y;
-    private float a;
+    private float yaw;
     private Image[] botColor;
 
     void Start()
@@ -51,10 +51,10 @@ public class Radar : MonoBehaviour
 
     void Update()
     {
-        a = playerTransform.transform.rotation.eulerAngles.y;
+        yaw = playerTransform.transform.rotation.eulerAngles.y;
 
         // Turns the radar around its screen axis by the player's yaw.
-        transform.rotation = Quaternion.Euler(0, 0, a);
+        transform.rotation = Quaternion.Euler(0, 0, yaw);
         
         for (int i = 2; i < botColor.Length; i++)
         {
@@ -116,7 +116,7 @@ public class Radar : MonoBehaviour
                 botColor[j].color = calpha;
             }
 
-            a = playerTransform.transform.rotation.eulerAngles.y;
+            yaw = playerTransform.transform.rotation.eulerAngles.y;
 
 
             // World x and z become the marker's local x and y, one world unit per local unit.
@@ -139,7 +139,7 @@ public class Radar : MonoBehaviour
                 {
                     botColor[j].color = calpha;
                 }
-                a = playerTransform.transform.rotation.eulerAngles.y;
+                yaw = playerTransform.transform.rotation.eulerAngles.y;
 
 
                 radarObjects[j].transform.localPosition = new Vector3(targetDir.x, targetDir.z, 0);

@@ -62,9 +62,9 @@ public class TaskController : MonoBehaviour
 							}
 							else if (current_task.action_req == TaskAction.Save)
 							{
-								var newTask = MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey (taskKeyValuePair.task_key);
-                                if (newTask != null)
-                                    Current_task.point = newTask.transform;
+								var target = MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey (taskKeyValuePair.task_key);
+                                if (target != null)
+                                    Current_task.point = target.transform;
 							}
 						}
 					}
@@ -159,10 +159,10 @@ public class TaskController : MonoBehaviour
 
 				if (current_task.action_req == TaskAction.Save)
 				{
-					var newTask = MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey (taskKeyValuePair.task_key);
-					if (newTask)
+					var target = MainConroller.Instance.task_controller.SOAL.FindInMissiongOjectsNPCWithKey (taskKeyValuePair.task_key);
+					if (target)
 					{
-						Current_task.point = newTask.transform;
+						Current_task.point = target.transform;
 						Current_task.radius = 5;
 					}
 				}
