@@ -46,7 +46,7 @@ public class AllyTests
     static object Field(Component c, string name) { return Private(c, name).GetValue(c); }
 
     [Fact]
-    public void J15_SaveLastsAcrossRunsAndClearStartsANewSave()
+    public void SaveLastsAcrossRunsAndClearStartsANewSave()
     {
         Game(level: 10, gold: 300);
         Play.Run("tap Earn", "tap WhaleMenu", "tap UpgradesBtn", "tap BuyHealth");
@@ -74,7 +74,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J28_FromLevelFiveTheAllyButtonTamesAWildOrca()
+    public void FromLevelFiveTheAllyButtonTamesAWildOrca()
     {
         Game(level: 4);
         string low = Beside("Orca1");
@@ -95,7 +95,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J29_FromLevelTenATamedOrcaGivesAHalfSizeBabyThatFollows()
+    public void FromLevelTenATamedOrcaGivesAHalfSizeBabyThatFollows()
     {
         Game(level: 9, tamed: "0");
         Assert.Contains("text PopupText: You must be at lest level 10 to breed", Beside("Orca1"));
@@ -117,7 +117,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J30_AlliesStartBehindThePlayerJoinItsFightAndCalmDown()
+    public void AlliesStartBehindThePlayerJoinItsFightAndCalmDown()
     {
         Game(level: 20);
         Play.Run("send AllyController MaxAllies");
@@ -144,7 +144,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J31_OldAllyKeepsItsFirstAnimalAndNeutralHidesTheAllyButton()
+    public void OldAllyKeepsItsFirstAnimalAndNeutralHidesTheAllyButton()
     {
         Game();
         var old = Find("OldAlly");
@@ -173,7 +173,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J32_UpgradesShowTheStatsAndBuyOnlyWithTheGold()
+    public void UpgradesShowTheStatsAndBuyOnlyWithTheGold()
     {
         Game(level: 21, gold: 500, extra: () => PlayerPrefs.SetInt("EnergyLevel", 9));
         string box = Play.Run("tap WhaleMenu", "tap UpgradesBtn", "screen");
@@ -194,7 +194,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J33_StatisticsShowAnIconPerAllyAndAMessageWhenNoBabies()
+    public void StatisticsShowAnIconPerAllyAndAMessageWhenNoBabies()
     {
         Game(level: 15, gold: 70, tamed: "0,1");
         string stats = Play.Run("tap WhaleMenu", "screen");
@@ -207,7 +207,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J34_EarnShowsTheRewardedAdAndGives200Gold()
+    public void EarnShowsTheRewardedAdAndGives200Gold()
     {
         Game(gold: 50);
         string earned = Play.Run("tap Earn", "screen");
@@ -217,7 +217,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J35_TutorialWalks17StepsWaitsForItsButtonsAndIsNotShownAgain()
+    public void TutorialWalks17StepsWaitsForItsButtonsAndIsNotShownAgain()
     {
         Play.NewRun(() => Play.Save(tutorial: false));
         var messages = new System.Collections.Generic.HashSet<string>();
@@ -257,7 +257,7 @@ public class AllyTests
     }
 
     [Fact]
-    public void J37_CrossingTheSurfaceAndTheMapSwitchTheWorldAndRestoreIt()
+    public void CrossingTheSurfaceAndTheMapSwitchTheWorldAndRestoreIt()
     {
         Assert.Contains("[sound] MusicUnderwater", Game());
         Transform water = Find("Water").transform;

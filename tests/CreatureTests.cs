@@ -31,7 +31,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void J16_CreaturesSpawnAroundFarOnesGoBackToThePoolAndKeyCSpawnsTheKey()
+    public void CreaturesSpawnAroundFarOnesGoBackToThePoolAndKeyCSpawnsTheKey()
     {
         Play.Mission(1);
         var bots = BotController.Instance;
@@ -66,7 +66,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void J17_AnAggressiveOneComesAndStrikesACowardFleesAndBothCalmFarAway()
+    public void AnAggressiveOneComesAndStrikesACowardFleesAndBothCalmFarAway()
     {
         Play.Mission(0);
         var shark = Near("Shark", new Vector3(0, 0, 15));
@@ -93,7 +93,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void J18_AHitShowsTheRedNumberAndAKillFloatsTiltsRewardsAndReturnsToThePool()
+    public void AHitShowsTheRedNumberAndAKillFloatsTiltsRewardsAndReturnsToThePool()
     {
         Play.Mission(0);
         BotController.Instance.max_objects = 0;
@@ -128,7 +128,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void J19_AConfineBotSealWakesNearThePlayerAndItsDeathAndEatingCount()
+    public void AConfineBotSealWakesNearThePlayerAndItsDeathAndEatingCount()
     {
         Play.NewRun(() => Play.Save(level: 10, higest: 9, mission: 9));
         Play.Run("tap Level9", "wait 0.03");
@@ -153,7 +153,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void J20_ASpawnZoneFillsOnTheGroundWhenEnteredAndEmptiesWhenLeft()
+    public void ASpawnZoneFillsOnTheGroundWhenEnteredAndEmptiesWhenLeft()
     {
         Play.Mission(0);
         var zone = Play.Find("SpawnZone").transform;
@@ -174,7 +174,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void J36_TheRadarColoursCreaturesInRangeAtTheirOffsetAndTurnsWithThePlayer()
+    public void TheRadarColoursCreaturesInRangeAtTheirOffsetAndTurnsWithThePlayer()
     {
         Play.Mission(0);
         var shark = Near("Shark", new Vector3(10, 0, 40));
@@ -213,7 +213,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void J41_AnimationEventsSMBsAndTheEditorRangesRun()
+    public void AnimationEventsSMBsAndTheEditorRangesRun()
     {
         Play.Mission(0);
         var log = new StringWriter();

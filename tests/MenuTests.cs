@@ -4,7 +4,7 @@ using Xunit;
 public class MenuTests
 {
     [Fact]
-    public void J1_NewSaveOpensOnlyLevelOneOfTheFirstBlock()
+    public void NewSaveOpensOnlyLevelOneOfTheFirstBlock()
     {
         Play.NewRun();
         string screen = Play.Run("screen");
@@ -14,7 +14,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J1_LevelsUpToTheHighestAreOpenWithTheCurrentMarked()
+    public void LevelsUpToTheHighestAreOpenWithTheCurrentMarked()
     {
         Play.NewRun(() => Play.Save(higest: 5, mission: 3));
         string screen = Play.Run("screen");
@@ -25,7 +25,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J2_ForwAndPrewPageThroughTheBlocksAndStopAtTheEnds()
+    public void ForwAndPrewPageThroughTheBlocksAndStopAtTheEnds()
     {
         Play.NewRun();
         string last = Play.Run("tap Forw", "tap Forw", "screen");
@@ -38,7 +38,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J3_AnOpenLevelLoadsTheGameOnThatMissionAndALockedOneDoesNothing()
+    public void AnOpenLevelLoadsTheGameOnThatMissionAndALockedOneDoesNothing()
     {
         Play.NewRun(() => Play.Save(higest: 2, mission: 2));
         Assert.Contains("Level3 is not interactable", Play.Run("tap Level3"));
@@ -51,7 +51,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J4_SurviveOpensMissionZero()
+    public void SurviveOpensMissionZero()
     {
         Play.NewRun();
         string screen = Play.Run("tap Survive", "wait 0.5", "screen");
@@ -60,7 +60,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void J5_EscapeQuitsAndClearDataWipesTheSave()
+    public void EscapeQuitsAndClearDataWipesTheSave()
     {
         Play.NewRun(() => Play.Save(gold: 500));
         Play.Run("send MenuController ClearData");

@@ -38,7 +38,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J6_OpeningALevelShowsTheSaveTheMissionAnInterstitialAndCreaturesAround()
+    public void OpeningALevelShowsTheSaveTheMissionAnInterstitialAndCreaturesAround()
     {
         string opened = Open(1, level: 3, gold: 250);
         Assert.Contains("[ad] interstitial shown", opened);
@@ -62,7 +62,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J6_TheVeryFirstGameOpensTheTutorial()
+    public void TheVeryFirstGameOpensTheTutorial()
     {
         Play.NewRun(() => Play.Save(tutorial: false));
         string screen = Play.Run("tap Level1", "wait 0.5", "screen");
@@ -71,7 +71,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J6_EveryMissionOpensAndRunsFiveSecondsWithoutAnException()
+    public void EveryMissionOpensAndRunsFiveSecondsWithoutAnException()
     {
         for (int m = 0; m <= 40; m++)
         {
@@ -83,7 +83,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J21_KillCountsEachTargetFindsTheNextAndTheLastWins()
+    public void KillCountsEachTargetFindsTheNextAndTheLastWins()
     {
         Open(1);
         Assert.True(Play.Find("Arrow").activeSelf);
@@ -104,7 +104,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J22_EatCountsEachEatenTargetAndTheLastWins()
+    public void EatCountsEachEatenTargetAndTheLastWins()
     {
         Open(3);
         KillTarget();
@@ -121,7 +121,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J23_SaveCountsTheAttackersRoundTheBabyDolphin()
+    public void SaveCountsTheAttackersRoundTheBabyDolphin()
     {
         Open(4);
         var mission = Soal.setActiveObj[4].transform;
@@ -144,7 +144,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J24_ReachFollowsTheShoalAndCompletesInItsZone()
+    public void ReachFollowsTheShoalAndCompletesInItsZone()
     {
         Open(7);
         var center = TC.Current_task.point;
@@ -164,7 +164,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J25_BringCompletesWhenTheBabyReachesItsMother()
+    public void BringCompletesWhenTheBabyReachesItsMother()
     {
         Open(6);
         var mother = TC.Current_task.point;
@@ -179,7 +179,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J26_WinShowsTheRewardAddsGoldSavesTheHighestAndItsButtonsWork()
+    public void WinShowsTheRewardAddsGoldSavesTheHighestAndItsButtonsWork()
     {
         Open(3, gold: 40);
         string won = Play.Run("tap Win", "screen");
@@ -205,7 +205,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J26_TheRateUsLineFollowsOnlyMissionsThreeFiveAndSeven()
+    public void TheRateUsLineFollowsOnlyMissionsThreeFiveAndSeven()
     {
         for (int m = 1; m <= 8; m++)
         {
@@ -216,7 +216,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J27_TheEditorCommandsBuildTheMissions()
+    public void TheEditorCommandsBuildTheMissions()
     {
         Open(1);
         // The editor shows every mission's objects; SetPointTarget finds the mothers only then.
@@ -252,7 +252,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J27_TaskAuxZonesSetTheirMissionAndReportTheZoneReached()
+    public void TaskAuxZonesSetTheirMissionAndReportTheZoneReached()
     {
         Open(1);
         var aux = Play.Find("TaskAux").GetComponent<TaskAuxScript>();
@@ -275,7 +275,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void J40_CheatsRaiseTheLevelAddGoldMoveToTheVillagesAndWin()
+    public void CheatsRaiseTheLevelAddGoldMoveToTheVillagesAndWin()
     {
         Open(1, level: 2, gold: 0);
         Play.Run("tap CheatLevel");

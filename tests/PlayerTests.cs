@@ -37,7 +37,7 @@ public class PlayerTests
     static float Hp(string screen, string creature) { return Num(screen, "creature " + creature + @" .* hp ([\d.]+)/"); }
 
     [Fact]
-    public void J7_StickSwimsForwardAndTurnsAndTheSliderRisesToTheSurfaceAndDives()
+    public void StickSwimsForwardAndTurnsAndTheSliderRisesToTheSurfaceAndDives()
     {
         Start();
         string moving = Play.Run("stick 0 1", "wait 2", "screen");
@@ -59,7 +59,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J8_AttackHurtsTheCreatureInReachWhichAnswersAndTheButtonCoolsDown()
+    public void AttackHurtsTheCreatureInReachWhichAnswersAndTheButtonCoolsDown()
     {
         Start();
         Beside("WildShark");
@@ -77,7 +77,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J9_EatAndDrinkShowTheirSpriteAddToTheStatsAndUseUpSingleFood()
+    public void EatAndDrinkShowTheirSpriteAddToTheStatsAndUseUpSingleFood()
     {
         Start(level: 29);
         P.Stats[StatType.health] = 50; P.Stats[StatType.hunger] = 50; P.Stats[StatType.water] = 50;
@@ -110,7 +110,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J10_JumpFromTheSurfaceArcsAndLandsAndOneEndingAboveWaterKills()
+    public void JumpFromTheSurfaceArcsAndLandsAndOneEndingAboveWaterKills()
     {
         Start();
         Play.Run("drag HeigthSlider 1", "wait 0.5", "lift HeigthSlider");
@@ -132,7 +132,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J11_DashSpeedsUpForItsTimeAndIsOffWhileEnergyIsShort()
+    public void DashSpeedsUpForItsTimeAndIsOffWhileEnergyIsShort()
     {
         Start();
         float z0 = Pos(Play.Run("stick 0 1", "wait 1", "screen")).z;
@@ -148,7 +148,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J12_HungerAndOxygenRunDownAndHurtAtZeroWithPanicAndTheFlash()
+    public void HungerAndOxygenRunDownAndHurtAtZeroWithPanicAndTheFlash()
     {
         Start();
         P.Stats[StatType.hunger] = 1; P.Stats[StatType.water] = 1;
@@ -167,7 +167,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J13_AtZeroHealthTheLoseScreenStopsTimeAndRestartAndMenuWork()
+    public void AtZeroHealthTheLoseScreenStopsTimeAndRestartAndMenuWork()
     {
         Start();
         P.Stats[StatType.health] = 1; P.Stats[StatType.hunger] = 0;
@@ -187,7 +187,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J14_PauseAndPlayStopAndStartTime()
+    public void PauseAndPlayStopAndStartTime()
     {
         Start();
         string paused = Play.Run("tap Pause", "stick 0 1", "wait 1", "screen");
@@ -201,7 +201,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J38_PopupsFadeAndHideAndBarsFaceTheCameraAndFade()
+    public void PopupsFadeAndHideAndBarsFaceTheCameraAndFade()
     {
         Start(level: 29);
         var info = Play.Find("PopupInfo");
@@ -243,7 +243,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void J39_SoundsPlayOnFreeSourcesAndTheLinksAndRatePrint()
+    public void SoundsPlayOnFreeSourcesAndTheLinksAndRatePrint()
     {
         Play.Run("stick 0 0");
         string start = Play.Mission(1);
