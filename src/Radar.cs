@@ -116,8 +116,6 @@ public class Radar : MonoBehaviour
                 botColor[j].color = calpha;
             }
 
-            yaw = playerTransform.transform.rotation.eulerAngles.y;
-
 
             // World x and z become the marker's local x and y, one world unit per local unit.
             radarObjects[j].transform.localPosition = new Vector3(targetDir.x, targetDir.z, 0);
@@ -139,8 +137,6 @@ public class Radar : MonoBehaviour
                 {
                     botColor[j].color = calpha;
                 }
-                yaw = playerTransform.transform.rotation.eulerAngles.y;
-
 
                 radarObjects[j].transform.localPosition = new Vector3(targetDir.x, targetDir.z, 0);
                 j++;
